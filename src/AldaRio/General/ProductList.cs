@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace AldaRio.General {
+[CreateAssetMenu]
+public class ProductList : ScriptableObject {
+	public Product[] Products;
+}
+}
