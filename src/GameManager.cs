@@ -19,9 +19,9 @@ public class GameManager : MonoBehaviour
         }
     }
 
-    private static List<PlayerAccountInfo> playerAccounts = new();
+    private static List<PlayerAccount> playerAccounts = new();
 
-    public static List<PlayerAccountInfo> PlayerAccounts => playerAccounts;
+    public static List<PlayerAccount> PlayerAccounts => playerAccounts;
 
     void Awake()
     {
@@ -46,6 +46,7 @@ public class GameManager : MonoBehaviour
             language = PlayerPrefs.GetString("Language");
         }
         ChangeLanguage(language);
+        Player.LoadSave(SaveManager.LoadGame());
 
 
     }
@@ -62,10 +63,10 @@ public class GameManager : MonoBehaviour
     }
 
     // Build a list of player accounts in the game
-    public static void SetPlayerAccounts(List<PlayerAccountInfo> accounts)
+    public static void SetPlayerAccounts(List<PlayerAccount> accounts)
     {
         // Copies the list, so later edits to the caller's list do not change it.
-        playerAccounts = new List<PlayerAccountInfo>(accounts);
+        playerAccounts = new List<PlayerAccount>(accounts);
     }
 
     public void LoadScene(string scene)

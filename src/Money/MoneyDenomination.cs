@@ -30,10 +30,10 @@ namespace Money
 
         #region Constructors
 
-        public MoneyDenomination(int valueInCents, string name, bool isCoin = false)
+        public MoneyDenomination(int valueInCents, string displayName, bool isCoin = false)
         {
             this.valueInCents = valueInCents;
-            this.name = name;
+            this.name = displayName;
             this.isCoin = isCoin;
         }
 

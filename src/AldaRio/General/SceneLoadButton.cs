@@ -1,5 +1,5 @@
 using System.Threading.Tasks;
-using AldaRio.Popup;
+using Popup;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Object = UnityEngine.Object;
-using UnityEngine.Rendering;
 
 // Used to get & set properties in the inspector without serializing their actual values
 namespace UnityEngine.PostProcessing
