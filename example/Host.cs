@@ -108,6 +108,14 @@ public static class Host
             string text = go.GetComponent<TMP_Text>()?.text ?? go.GetComponent<Text>()?.text;
             if (!string.IsNullOrEmpty(text)) lines.AppendLine(go.name + ": " + text.Replace(Environment.NewLine, " / "));
         }
+        // Draggable pieces are images, so each is named with what it lies on in its canvas.
+        Graphic[] graphics = Object.FindObjectsByType<Graphic>(FindObjectsInactive.Exclude, FindObjectsSortMode.None);
+        foreach (GameObject piece in graphics.Select(g => g.gameObject).Where(g => g.GetComponent<IBeginDragHandler>() != null))
+        {
+            Graphic under = graphics.LastOrDefault(g => g.GetComponentInParent<IBeginDragHandler>() == null && g.raycastTarget
+                && g.GetComponentInParent<Canvas>() == piece.GetComponentInParent<Canvas>() && Inside(Center(piece), g.rectTransform));
+            lines.AppendLine(piece.name + " on " + (under != null ? under.name : "nothing"));
+        }
         if (Camera.main != null) lines.AppendLine("camera at " + Camera.main.transform.position);
         return lines.ToString();
     }
