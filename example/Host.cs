@@ -1,6 +1,7 @@
 // The host's typed commands: what a player's mouse and keyboard and the passing of time are to
 // the game. Time passes only with "wait" and for one frame after each other command.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
@@ -115,6 +116,13 @@ public static class Host
             Graphic under = graphics.LastOrDefault(g => g.GetComponentInParent<IBeginDragHandler>() == null && g.raycastTarget
                 && g.GetComponentInParent<Canvas>() == piece.GetComponentInParent<Canvas>() && Inside(Center(piece), g.rectTransform));
             lines.AppendLine(piece.name + " on " + (under != null ? under.name : "nothing"));
+        }
+        // An image that lets the pointer through (the navigation pointer) is named with the control under it.
+        foreach (Image pointer in graphics.OfType<Image>().Where(g => !g.raycastTarget && EventSystem.current != null))
+        {
+            var hits = new List<RaycastResult>();
+            EventSystem.current.RaycastAll(new PointerEventData(EventSystem.current) { position = Center(pointer.gameObject) }, hits);
+            lines.AppendLine(pointer.name + " over " + (hits.Count > 0 ? hits[0].gameObject.name : "nothing"));
         }
         if (Camera.main != null) lines.AppendLine("camera at " + Camera.main.transform.position);
         return lines.ToString();
