@@ -165,6 +165,26 @@ public class CalendarTests : Play
     }
 
     [Fact]
+    public void BillsOfTheNextMonthOpen()
+    {
+        Load("Calendar");
+        int days = CalendarManager.Instance.CurrentMonth.Days.Length;
+        for (int i = 0; i < days; i++) Host.Click("NextDay");
+        Host.Run(0.1f);
+        ClosePopup();
+        ClosePopup();
+        Assert.Null(Host.Find("LargePopupTitle"));
+
+        DayContainer cell = Cells().First(c => !Part<GameObject>(c, "currentDayImageGO").activeSelf && Part<Image>(c, "eventIcon").gameObject.activeSelf
+            && Part<Image>(c, "eventIcon").sprite.name is "rent" or "phone");
+        PaymentEvent bill = Library.ObligatoryEvents.First(e => e.CalendarIcon.name == Part<Image>(cell, "eventIcon").sprite.name);
+        Host.Click(cell.name);
+        Host.Run(1);
+        Assert.Equal(bill.Name, Text("BillName"));
+        Assert.Equal((bill.AverageCostInCents / 100f).ToString("F2") + "€", Text("BillCost"));
+    }
+
+    [Fact]
     public void MonthGeneratorSpreadsTheBills()
     {
         Month month = new MonthGenerator(Library).GenerateMonth(30, new Day { Name = "Saturday" }, 5);

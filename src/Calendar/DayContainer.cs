@@ -89,6 +89,7 @@ namespace Calendar
             if (paymentEvent.Type != Type.NO_EVENT)
             {
                 button.onClick.RemoveAllListeners();
+                button.interactable = true;
 
                 if (paymentEvent.Type == Type.SHOPPING_EVENT)
                 {
