@@ -26,7 +26,7 @@ public class GameManager : MonoBehaviour
     void Awake()
     {
         // The first instance to wake persists across scene loads; later copies remove themselves.
-        if (instance == null)
+        if (instance == null || instance == this)
         {
             instance = this;
             DontDestroyOnLoad(gameObject);

@@ -73,6 +73,8 @@ public class CalendarTests : Play
         money.AddDenomination(fifty, 8);
         money.AddDenomination(EuroDenominations.Common[1], 1);
         Player.ChangeMoneyBreakdown(money);
+        var panels = (AldaRio.General.PanelInfo[])Field(AldaRio.General.PanelManager.Instance, "panels");
+        panels[1].PanelControllers = panels[1].PanelControllers.Append(null).ToArray();
 
         CellWithIcon("rent").StartEvent();
         Host.Run(1);
@@ -173,6 +175,15 @@ public class CalendarTests : Play
         Host.Run(0.1f);
         ClosePopup();
         ClosePopup();
+        Assert.Null(Host.Find("LargePopupTitle"));
+
+        // A cell reused for a day without a bill starts nothing, even as today.
+        DayContainer reused = Cells().First(c => Part<Image>(c, "eventIcon").gameObject.activeSelf && Part<Image>(c, "eventIcon").sprite.name is not ("rent" or "phone"));
+        reused.SetDay(new Day { DayOfTheMonth = 1 }, new PaymentEvent { Type = PaymentEvents.Type.NO_EVENT });
+        reused.SetAsCurrentDay();
+        reused.StartEvent();
+        Host.Run(1);
+        Assert.Null(Host.Find("PaymentPanel"));
         Assert.Null(Host.Find("LargePopupTitle"));
 
         DayContainer cell = Cells().First(c => !Part<GameObject>(c, "currentDayImageGO").activeSelf && Part<Image>(c, "eventIcon").gameObject.activeSelf

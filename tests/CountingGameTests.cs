@@ -85,6 +85,7 @@ public class CountingGameTests : Play
         Host.Run(1.1f);
         Assert.Equal("Insufficient Funds", Text("LargePopupTitle"));
         Assert.NotNull(Host.Find("SmallPopup"));
+        Assert.NotNull(Host.Find("PopupFade"));
 
         PopupManager.ShowPopup(PopupManager.GetUnderpaidInfo());
         PopupManager.ClosePopups();
@@ -92,6 +93,11 @@ public class CountingGameTests : Play
         Assert.Null(Host.Find("LargePopup"));
         Assert.Null(Host.Find("SmallPopup"));
         Assert.Null(Host.Find("PopupFade"));
+
+        PopupManager.ShowPopup(PopupManager.GetUnderpaidInfo());
+        Host.Run(1.1f);
+        Assert.Equal("Try Again", Text("LargePopupTitle"));
+        Assert.NotNull(Host.Find("PopupFade"));
     }
 
     [Fact]

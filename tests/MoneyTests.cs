@@ -24,10 +24,12 @@ public class MoneyTests : Play
         Assert.Equal(5, wallet.TotalItems);
 
         MoneyBreakdown sum = wallet + Breakdown((Twenty, 1), (Ten, 1));
+        Assert.True(sum.IsValid());
         Assert.Equal(7015, sum.TotalValueInCents);
         Assert.Equal(3, sum.GetCount(Twenty));
 
         MoneyBreakdown rest = sum - Breakdown((Twenty, 3));
+        Assert.True(rest.IsValid());
         Assert.Equal(1015, rest.TotalValueInCents);
         Assert.Equal(0, rest.GetCount(Twenty));
         Assert.DoesNotContain(rest.Breakdown, entry => entry.count == 0);
@@ -35,6 +37,8 @@ public class MoneyTests : Play
         // Enough money overall, but not enough of that note.
         Assert.Throws<InvalidOperationException>(() => Breakdown((Twenty, 1), (Ten, 1)) - Breakdown((Ten, 2)));
         Assert.Throws<InvalidOperationException>(() => Breakdown((Ten, 1)) - Breakdown((Twenty, 1)));
+        // Enough money overall, but none of that note.
+        Assert.Throws<InvalidOperationException>(() => Breakdown((Twenty, 2)) - Breakdown((Ten, 1)));
     }
 
     [Fact]
@@ -49,6 +53,10 @@ public class MoneyTests : Play
         breakdown.RemoveDenomination(Ten);
         Assert.Empty(breakdown.Breakdown);
         Assert.Equal("No breakdown for €0.00", breakdown.GetFormattedString());
+
+        breakdown = Breakdown((Ten, 1));
+        breakdown.Clear();
+        Assert.True(breakdown.IsValid());
     }
 
     [Fact]
@@ -57,6 +65,7 @@ public class MoneyTests : Play
         for (int i = 0; i < 20; i++)
         {
             MoneyBreakdown breakdown = MoneyRandomizer.BreakdownMoney(12345);
+            Assert.True(breakdown.IsValid());
             Assert.Equal(12345, breakdown.TotalValueInCents);
             Assert.All(breakdown.Breakdown, entry => Assert.Contains(entry.denomination, EuroDenominations.Common));
         }

@@ -111,6 +111,15 @@ public class NavigationTests : Play
         money.OnDrag(data);
         money.OnEndDrag(data);
         Assert.Equal(zoneTotal, MoneyDropZone.Instance.GetTotalValueInCents());
+
+        // A note dropped over both the zone and the wallet lies in one of them only.
+        money.OnBeginDrag(data);
+        ((RectTransform)money.transform).sizeDelta = new Vector2(140, 400);
+        data.delta = (Vector2)((zone.transform.position + Host.Find("Wallet").transform.position) / 2 - money.transform.position);
+        money.OnDrag(data);
+        money.OnEndDrag(data);
+        Assert.Equal(zoneTotal, MoneyDropZone.Instance.GetTotalValueInCents());
+        Assert.Equal(0, Wallet.Instance.GetBreakdown().GetCount(money.MoneyDenomination));
     }
 
     [Fact]

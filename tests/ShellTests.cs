@@ -18,6 +18,11 @@ public class ShellTests : Play
         AppEngine.ManagedUpdate += count;
         try
         {
+            // A script that reads the manager before the manager's Awake keeps it.
+            Engine.RegisterScene("ReadsTheManagerFirst", () => { new GameObject("GameManager").AddComponent<GameManager>(); _ = GameManager.Instance; });
+            Load("ReadsTheManagerFirst");
+            Assert.NotNull(Get<GameManager>());
+
             Load("Menu");
             Assert.False(PlayerPrefs.HasKey("Account"));
             Assert.Equal("v 1.0.0", Text("Version"));
@@ -96,17 +101,21 @@ public class ShellTests : Play
             MessageKit<string>.post(MessageType.ChangeScene, "Demo");
             MessageKit<string>.post(MessageType.ChangeScene, "CountAmount");
             Assert.Equal(new[] { false }, ended);
+            // An additive load ending during the change does not let another change in.
+            MessageKit<string>.post(MessageType.AddScene, "Menu");
             Host.Run(0.3f);
+            MessageKit<string>.post(MessageType.ChangeScene, "CountAmount");
+            Assert.Equal(new[] { false, false }, ended);
             Assert.InRange(Host.Find("SceneFade").GetComponent<CanvasGroup>().alpha, 0.1f, 0.99f);
             Assert.NotNull(Host.Find("PlayDemo"));
             Host.Run(1);
-            Assert.Equal(new[] { false, true }, ended);
+            Assert.Equal(new[] { false, false, true }, ended);
             Assert.NotNull(Host.Find("OpenCalculator"));
             Assert.Equal(0f, Host.Find("SceneFade").GetComponent<CanvasGroup>().alpha);
 
             MessageKit<string>.post(MessageType.AddScene, "Menu");
             Host.Run(0.1f);
-            Assert.Equal(new[] { ("Menu", true) }, added);
+            Assert.Equal(new[] { ("Menu", true), ("Menu", true) }, added);
             Assert.NotNull(Host.Find("OpenCalculator"));
             Assert.NotNull(Host.Find("PlayDemo"));
         }

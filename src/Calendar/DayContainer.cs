@@ -84,11 +84,10 @@ namespace Calendar
 
         private void SetButton(PaymentEvent paymentEvent)
         {
-            // Listeners are cleared only on this branch, so a no-event day keeps old listeners but
-            // is made non-interactable instead.
+            // A reused cell drops the listener of the day it showed before.
+            button.onClick.RemoveAllListeners();
             if (paymentEvent.Type != Type.NO_EVENT)
             {
-                button.onClick.RemoveAllListeners();
                 button.interactable = true;
 
                 if (paymentEvent.Type == Type.SHOPPING_EVENT)

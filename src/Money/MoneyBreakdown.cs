@@ -18,8 +18,7 @@ namespace Money
         {
             get
             {
-                // The total is recomputed from the entries on every read. This keeps it correct
-                // after Clear, which does not reset the cached field.
+                // The total is recomputed from the entries on every read.
                 UpdateValueInCents();
                 return totalValueInCents;
             }
@@ -170,6 +169,7 @@ namespace Money
         public void Clear()
         {
             breakdown.Clear();
+            totalValueInCents = 0;
         }
 
         public string GetFormattedString(bool separateBillsAndCoins = true)
@@ -235,10 +235,8 @@ namespace Money
             if (left == null || right == null)
                 throw new ArgumentNullException("Cannot add null MoneyBreakdown objects");
 
-            // Passing the summed totals and then calling AddDenomination, which adds each value
-            // again, puts the cached field at twice the real sum. The public total properties
-            // still recompute it correctly.
-            MoneyBreakdown result = new MoneyBreakdown(left.totalValueInCents + right.totalValueInCents);
+            // Starts at 0 because AddDenomination adds each count's value to the total.
+            MoneyBreakdown result = new MoneyBreakdown(0);
 
             // Use dictionary to merge denominations efficiently
             var mergedDenominations = new Dictionary<int, (MoneyDenomination denomination, int count)>();
@@ -283,7 +281,7 @@ namespace Money
             if (resultTotalValue < 0)
                 throw new InvalidOperationException("Subtraction would result in negative money value");
 
-            MoneyBreakdown result = new MoneyBreakdown(resultTotalValue);
+            MoneyBreakdown result = new MoneyBreakdown(0);
 
             // Create dictionary with left side counts
             var resultCounts = new Dictionary<int, (MoneyDenomination denomination, int count)>();
@@ -296,8 +294,6 @@ namespace Money
             // Subtract corresponding items from right side
             foreach (DenominationCount dc in right.breakdown)
             {
-                // A denomination present only on the right is skipped without error. The total
-                // check above still catches a shortfall in overall value.
                 if (resultCounts.ContainsKey(dc.denomination.ValueInCents))
                 {
                     var existing = resultCounts[dc.denomination.ValueInCents];
@@ -318,6 +314,12 @@ namespace Money
                         throw new InvalidOperationException(
                             $"Cannot subtract {dc.count} of {dc.denomination.Name} when only {existing.count} available");
                     }
+                }
+                else
+                {
+                    // A denomination present only on the right is as short as too few of it.
+                    throw new InvalidOperationException(
+                        $"Cannot subtract {dc.count} of {dc.denomination.Name} when only 0 available");
                 }
             }
 

@@ -208,10 +208,10 @@ namespace Money
         private Vector3 GetRandomPosition()
         {
             Rect rect = dropZoneRect.rect;
-            // Padding is 20% of xMax and yMax. With a centred pivot on a 400-wide rect, xMax is
-            // 200, so the padding is 40 and x falls between -160 and 160.
-            float paddingX = rect.xMax * 0.2f;
-            float paddingY = rect.yMax * 0.2f;
+            // Padding is 20% of half the width and height, wherever the pivot is. On a 400-wide
+            // rect the padding is 40, so with a centred pivot x falls between -160 and 160.
+            float paddingX = rect.width * 0.1f;
+            float paddingY = rect.height * 0.1f;
 
             float minX = rect.xMin + paddingX;
             float maxX = rect.xMax - paddingX;

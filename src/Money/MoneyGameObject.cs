@@ -112,8 +112,8 @@ namespace Money
 
 
         /// <summary>
-        /// The highlight is cleared before the note is added anywhere. A note overlapping neither
-        /// area stays under the canvas where it was dropped.
+        /// The highlight is cleared before the note is added anywhere. A note overlapping both areas
+        /// goes to the drop zone; one overlapping neither stays under the canvas where it was dropped.
         /// </summary>
         public void OnEndDrag(PointerEventData eventData)
         {
@@ -127,8 +127,7 @@ namespace Money
             {
                 _dropZone.AddMoney(this);
             }
-
-            if (AreRectsOverlapping(_rectTransform, _walletRectTransform))
+            else if (AreRectsOverlapping(_rectTransform, _walletRectTransform))
             {
                 _wallet.AddMoney(this);
             }

@@ -31,7 +31,7 @@ namespace Money
                 settings = RandomizerSettings.Default;
             }
             
-            var breakdown = new MoneyBreakdown(totalCents);
+            var breakdown = new MoneyBreakdown(0);
             int remainingCents = totalCents;
             // Caps the number of pieces drawn. If the cap is reached while cents remain, the
             // breakdown falls short of totalCents.

@@ -105,6 +105,8 @@ namespace Popup
 
         private void FadeBackground()
         {
+            // A fade-out still running would switch the image off when it ends.
+            fadeImage.DOKill();
             fadeImage.gameObject.SetActive(true);
             Color color = fadeImage.color;
             // Alpha is reset to zero first, so every fade starts transparent and climbs to
@@ -140,12 +142,14 @@ namespace Popup
 
         public static void ClosePopups()
         {
-            // Containers are hidden at once without a tween and the queues are emptied so nothing
-            // follows; only the background fade is animated.
+            // Containers are hidden at once without a tween and the queues are emptied and freed so
+            // nothing follows; only the background fade is animated.
             Instance.largePopup.gameObject.SetActive(false);
             Instance.smallPopup.gameObject.SetActive(false);
             Instance.largePopupQueue.Clear();
             Instance.smallPopupQueue.Clear();
+            Instance.largePopupBusy = false;
+            Instance.smallPopupBusy = false;
             
             Instance.fadeImage.DOFade(0f, TWEEN_DURATION)
                 .OnComplete(() => Instance.fadeImage.gameObject.SetActive(false));

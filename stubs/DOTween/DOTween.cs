@@ -1,6 +1,6 @@
 // Stand-in for DOTween (DG.Tweening): the shortcuts the game calls (DOFade, DOScale,
-// DOAnchorPos3DX), SetEase and OnComplete. A tween moves its value over its duration as frames
-// pass, eased, then calls OnComplete; a tween whose target is destroyed is dropped.
+// DOAnchorPos3DX, DOKill), SetEase and OnComplete. A tween moves its value over its duration as
+// frames pass, eased, then calls OnComplete; a tween whose target is destroyed or killed is dropped.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -84,6 +84,9 @@ namespace DG.Tweening
             return t => target.anchoredPosition3D = new Vector3(from + (endValue - from) * t, target.anchoredPosition3D.y, target.anchoredPosition3D.z);
         });
 
+        /// <summary>Stops the target's tweens where they are, without their OnComplete.</summary>
+        public static int DOKill(this Component target) => TweenRunner.Kill(target);
+
         static Tweener To(UnityEngine.Object target, float duration, Func<Action<float>> start)
         {
             var tween = new Tweener { target = target, duration = duration, start = start };
@@ -110,10 +113,13 @@ namespace DG.Tweening
             tweens.Add(tween);
         }
 
+        internal static int Kill(UnityEngine.Object target) => tweens.RemoveAll(tween => tween.target == target);
+
         void Update()
         {
             foreach (Tween tween in tweens.ToList())
             {
+                if (!tweens.Contains(tween)) continue;
                 if (tween.target == null) tweens.Remove(tween);
                 else if (tween.Advance(Time.deltaTime))
                 {

@@ -77,8 +77,8 @@ public class PanelManager : MonoBehaviour {
 			if (panels[i].PanelTag == panelTag) {
 				var panel = panels[i];
 				for (int j = 0; j < panel.PanelControllers.Length; j++) {
-					// Controllers are not null-checked here, unlike in Initialize.
-					await panel.PanelControllers[j].ShowPanelSequentialy(delayMS);
+					// Unassigned slots are skipped, as in Initialize.
+					if (panel.PanelControllers[j] != null) await panel.PanelControllers[j].ShowPanelSequentialy(delayMS);
 				}
 			}
 		}
@@ -109,7 +109,7 @@ public class PanelManager : MonoBehaviour {
 			if (panels[i].PanelTag == panelTag) {
 				var panel = panels[i];
 				for (int j = 0; j < panel.PanelControllers.Length; j++) {
-					asyncTasks.Add(panel.PanelControllers[j].ShowPanel());
+					if (panel.PanelControllers[j] != null) asyncTasks.Add(panel.PanelControllers[j].ShowPanel());
 				}
 			}
 		}

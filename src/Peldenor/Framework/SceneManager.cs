@@ -79,8 +79,6 @@ namespace Peldenor.Framework
 			yield return UnityEngine.SceneManagement.SceneManager.LoadSceneAsync (sceneName, LoadSceneMode.Additive);
 
 			MessageKit<string, bool>.post ((int)MessageType.AddSceneEnded, sceneName, true);
-			
-			isLoading = false;
 		}
 	}
 }
