@@ -31,7 +31,6 @@ namespace Calendar
             text.text = day.DayOfTheMonth.ToString();
             SetButton(paymentEvent);
             
-            backgroundImage.color = Color.white;
             backgroundImage.color = activeDayColor;
             
             currentDayImageGO.SetActive(false);

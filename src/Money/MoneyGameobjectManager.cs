@@ -113,9 +113,7 @@ namespace Money
             
             if (pool.Count > 0)
             {
-                GameObject pooledObject = pool.Dequeue();
-                MoneyGameObject moneyGameObject = pooledObject.GetComponent<MoneyGameObject>();
-                return moneyGameObject;
+                return pool.Dequeue().GetComponent<MoneyGameObject>();
             }
 
             GameObject newObject = Instantiate(prefab, moneyParent);

@@ -59,8 +59,7 @@ namespace AldaRio.PointerNavigation
 
             for (int i = 0; i < behaviours.Length; i++)
             {
-                MonoBehaviour behaviour = behaviours[i] as MonoBehaviour;
-                IPointerNavigationTarget interactable = behaviour as IPointerNavigationTarget;
+                IPointerNavigationTarget interactable = behaviours[i] as IPointerNavigationTarget;
 
                 if (interactable == null || !interactable.IsPointerNavigationTargetEligible)
                 {

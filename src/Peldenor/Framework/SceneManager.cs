@@ -18,16 +18,16 @@ namespace Peldenor.Framework
 
 		private void Awake ()
 		{
-			MessageKit<string>.addObserver ((int)MessageType.ChangeScene, StartLoadingNewScene);
-			MessageKit<string>.addObserver ((int)MessageType.AddScene, StartAddingNewScene);
+			MessageKit<string>.addObserver (MessageType.ChangeScene, StartLoadingNewScene);
+			MessageKit<string>.addObserver (MessageType.AddScene, StartAddingNewScene);
 			Instance = this;
 		}
 
 		
 		private void OnDestroy ()
 		{
-			MessageKit<string>.removeObserver ((int)MessageType.ChangeScene, StartLoadingNewScene);
-			MessageKit<string>.removeObserver ((int)MessageType.AddScene, StartAddingNewScene);
+			MessageKit<string>.removeObserver (MessageType.ChangeScene, StartLoadingNewScene);
+			MessageKit<string>.removeObserver (MessageType.AddScene, StartAddingNewScene);
 		}
 		
 		private void StartLoadingNewScene (string sceneName)
@@ -35,7 +35,7 @@ namespace Peldenor.Framework
 			// A change requested while another is running is refused and reported as
 			// ChangeSceneEnded with false.
 			if (isLoading) {
-				MessageKit<bool>.post ((int)MessageType.ChangeSceneEnded, false);
+				MessageKit<bool>.post (MessageType.ChangeSceneEnded, false);
 				return;
 			}
 			
@@ -52,7 +52,7 @@ namespace Peldenor.Framework
 		
 		private IEnumerator LoadSceneAsynch (string sceneName)
 		{
-			MessageKit<string>.post ((int)MessageType.ChangeSceneStarted, sceneName);
+			MessageKit<string>.post (MessageType.ChangeSceneStarted, sceneName);
 			
 			// Waits for the duration returned by FadeIn, so the new scene loads behind a covered
 			// screen.
@@ -60,7 +60,7 @@ namespace Peldenor.Framework
 			yield return UnityEngine.SceneManagement.SceneManager.LoadSceneAsync (sceneName);
 
 			// Posted once the new scene has loaded, before the fade-out starts.
-			MessageKit<bool>.post ((int)MessageType.ChangeSceneEnded, true);
+			MessageKit<bool>.post (MessageType.ChangeSceneEnded, true);
 
 			yield return new WaitForSeconds (fadeCanvasGroupUI.FadeOut (null));
 			
@@ -74,11 +74,11 @@ namespace Peldenor.Framework
 		/// </summary>
 		private IEnumerator AddSceneAsynch (string sceneName)
 		{
-			MessageKit<string>.post ((int)MessageType.AddSceneStarted, sceneName);
+			MessageKit<string>.post (MessageType.AddSceneStarted, sceneName);
 			
 			yield return UnityEngine.SceneManagement.SceneManager.LoadSceneAsync (sceneName, LoadSceneMode.Additive);
 
-			MessageKit<string, bool>.post ((int)MessageType.AddSceneEnded, sceneName, true);
+			MessageKit<string, bool>.post (MessageType.AddSceneEnded, sceneName, true);
 		}
 	}
 }
