@@ -8,8 +8,8 @@ namespace Money
 {
     public class MoneyGameObject : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler, IPointerNavigationTarget, IPointerNavigationInteractable
     {
-        private readonly Vector3[] _firstRectCorners = new Vector3[4];
-        private readonly Vector3[] _secondRectCorners = new Vector3[4];
+        private readonly Vector3[] _firstRectCorners = new Vector3[RectCornerCount];
+        private readonly Vector3[] _secondRectCorners = new Vector3[RectCornerCount];
         private const int RectCornerCount = 4;
         
         RectTransform _rectTransform;

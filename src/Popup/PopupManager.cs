@@ -422,7 +422,7 @@ namespace Popup
 
             string desc =
                 LocalisationManager.T("A new month starts") + Environment.NewLine
-                                                            + LocalisationManager.T("You get paid : ") + 800f.ToString() + "€";
+                                                            + LocalisationManager.T("You get paid : ") + Player.SALARY.ToString() + "€";
 
             PopupContent textContent = new PopupContent();
             textContent.ContentType = PopupContentType.TEXT;
