@@ -159,9 +159,9 @@ namespace Money
         {
             Dictionary<MoneyDenomination, int> denominationCounts = new Dictionary<MoneyDenomination, int>();
 
-            foreach (MoneyGameObject wallet in moneyInZone)
+            foreach (MoneyGameObject money in moneyInZone)
             {
-                MoneyDenomination denomination = wallet.MoneyDenomination;
+                MoneyDenomination denomination = money.MoneyDenomination;
                 if (denominationCounts.ContainsKey(denomination))
                 {
                     denominationCounts[denomination]++;

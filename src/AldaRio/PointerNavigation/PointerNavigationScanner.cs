@@ -59,15 +59,15 @@ namespace AldaRio.PointerNavigation
 
             for (int i = 0; i < behaviours.Length; i++)
             {
-                IPointerNavigationTarget interactable = behaviours[i] as IPointerNavigationTarget;
+                IPointerNavigationTarget customTarget = behaviours[i] as IPointerNavigationTarget;
 
-                if (interactable == null || !interactable.IsPointerNavigationTargetEligible)
+                if (customTarget == null || !customTarget.IsPointerNavigationTargetEligible)
                 {
                     continue;
                 }
 
-                RectTransform rectTransform = interactable.PointerNavigationRectTransform;
-                Object identity = interactable.PointerNavigationIdentity;
+                RectTransform rectTransform = customTarget.PointerNavigationRectTransform;
+                Object identity = customTarget.PointerNavigationIdentity;
                 Canvas canvas = GetActiveCanvas(rectTransform);
 
                 if (rectTransform == null || identity == null || canvas == null)
